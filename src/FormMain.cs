@@ -99,6 +99,14 @@ namespace I_Ching
 			// without an exception.
 			uint uInitialState = StateOpen;
 
+			// Under Mono a text box whose window is made after its RTF was set loses the RTF's
+			// fonts, so the windows of the text boxes are made before any text is set.
+			foreach (RichTextBox richTextBox in new RichTextBox[] {richTextBoxHexagrams,
+				richTextBoxJudgements, richTextBoxLines, richTextBoxImages,
+				richTextBoxUpperTrigram, richTextBoxLowerTrigram}) {
+				IntPtr hWnd = richTextBox.Handle;
+			}
+
 			// Create a hexagram
 			hexagram = new Hexagram();
 

@@ -689,5 +689,19 @@ namespace I_Ching
 			aLine [ 4 ] = InvertLine ( aLine [ 4 ] );
 			aLine [ 5 ] = InvertLine ( aLine [ 5 ] );
 		}
+
+		/// <summary>
+		/// Turn a line into its next state (yang, old yang, yin, old yin, then yang again)
+		/// </summary>
+		/// <param name="uLineNum">Line number desired (0-5)</param>
+		public void SpinLine ( uint uLineNum )
+		{
+			if ( uLineNum >= 6 )
+			{
+				throw new ApplicationException ( resources.GetString ( "ExceptLineNum" ) );
+			}
+
+			aLine [ uLineNum ] = ( aLine [ uLineNum ] + 1 ) % 4;
+		}
 	}
 }
