@@ -161,6 +161,8 @@ namespace I_Ching.Tests
 				Assert.NotNull(Get<PictureBox>(form, "pictureBoxIdeoOld").Image);
 
 				// Each moving line's heading in bold above its reading, and no other line
+				Get<TabControl>(form, "tabControl").SelectedTab = Get<TabPage>(form, "tabPageLines");
+				Application.DoEvents();
 				RichTextBox lines = Get<RichTextBox>(form, "richTextBoxLines");
 				int heading = lines.Text.IndexOf("Six in the third place:");
 				lines.Select(heading, 3);
