@@ -122,7 +122,7 @@ namespace I_Ching.Tests
 				Button buttonFunc = Get<Button>(form, "buttonFunc");
 				string message = null;
 				Ui.OnModal(() => buttonFunc.PerformClick(), dialog => Ui.ChooseFile(dialog, bad),
-					box => { message = Ui.Get<string>(box, "msgbox_text"); box.Close(); });
+					box => message = Ui.CloseMessage(box));
 				Assert.Equal(res.GetString("ExceptIChingFile"), message);
 				Assert.Equal(res.GetString("ButtonOpen"), buttonFunc.Text);
 				Assert.Equal(Label(1), Text(form, "labelIdeoOld"));

@@ -56,7 +56,7 @@ namespace I_Ching.Tests
 			Assert.Equal("From the command line", comment);
 
 			// A path that does not exist is ignored
-			typeof(FormMain).GetField("strFileName", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+			Ui.SetStartFile(null);
 			timer.Start();
 			Assert.Equal(0, Main("/no/such/file.I-Ching"));
 			Assert.Equal("", comment);

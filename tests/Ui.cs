@@ -34,10 +34,16 @@ namespace I_Ching.Tests
 			}
 		}
 
+		/// <summary>Sets the file that Main hands to the window, or none.</summary>
+		public static void SetStartFile(string file)
+		{
+			typeof(FormMain).GetField("strFileName", Any).SetValue(null, file);
+		}
+
 		/// <summary>Starts the program as Main does, on a file or on none.</summary>
 		public static FormMain Start(string file = null)
 		{
-			typeof(FormMain).GetField("strFileName", Any).SetValue(null, file);
+			SetStartFile(file);
 			FormMain form = new FormMain();
 			form.Show();
 			Application.DoEvents();
@@ -70,11 +76,19 @@ namespace I_Ching.Tests
 			}
 		}
 
+		/// <summary>Reads the text of a message box and closes it.</summary>
+		public static string CloseMessage(Form box)
+		{
+			string text = Get<string>(box, "msgbox_text");
+			box.Close();
+			return text;
+		}
+
 		/// <summary>Runs open and returns the text of the message box it shows.</summary>
 		public static string MessageOf(Action open)
 		{
 			string text = null;
-			OnModal(open, box => { text = Get<string>(box, "msgbox_text"); box.Close(); });
+			OnModal(open, box => text = CloseMessage(box));
 			return text;
 		}
 
