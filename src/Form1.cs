@@ -374,7 +374,7 @@ namespace I_Ching
 			{
 				string strColon = strLine.Substring(0, nIndex + 1);
 				string strLabel = strLine.Substring(nIndex + 1);
-				return String.Format("{{\\b {0} \\par }} {{\\b0 {1}}}", strColon, strLabel);
+				return String.Format("{{\\b {0}}} {{\\b0 {1}}}", strColon, strLabel);
 			}
 
 			return String.Format("{{\\b0 {0}}}", strLine);

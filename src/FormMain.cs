@@ -128,6 +128,7 @@ namespace I_Ching
 					// open never becomes the remembered folder.
 					regkeyMyApp.SetValue("DataPath",
 						System.IO.Path.GetDirectoryName(strFileName));
+					regkeyMyApp.Close();
 				}
 				catch(Exception exc) {
 					// Any load failure is reported here and the constructor carries on, so the
