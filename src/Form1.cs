@@ -259,7 +259,7 @@ namespace I_Ching
 
 			switch(uState)
 			{
-			case 0: // Öffnen
+			case StateOpen: // Öffnen
 
 				// Titel des Öffnen-Buttons aktualisieren
 				buttonFunc.Text = res.GetString("ButtonOpen");
@@ -275,7 +275,7 @@ namespace I_Ching
 				helpProvider.SetHelpString(labelComment, null);
 				break;
 
-			case 1: // Speichern
+			case StateSave: // Speichern
 
 				// Titel des Speichern-Buttons aktualisieren
 				buttonFunc.Text = res.GetString("ButtonSave");
@@ -291,7 +291,7 @@ namespace I_Ching
 				helpProvider.SetHelpString(labelComment, null);
 				break;
 
-			case 2: // Neu
+			case StateNew: // Neu
 
 				// Titel des Neu-Buttons aktualisieren
 				buttonFunc.Text = res.GetString("ButtonNew");
@@ -348,10 +348,10 @@ namespace I_Ching
 			if(Environment.OSVersion.Version > new Version("4.0.0.0") && 
 				File.Exists(Application.ExecutablePath + ".manifest"))
 			{
-				return 1;
+				return StyleXP;
 			}
 
-			return 0;
+			return StyleNormal;
 		}
 
 		// Kürzt den String ab
@@ -392,7 +392,7 @@ namespace I_Ching
 			Win32.InsertMenu(hSysMenu, 0, Win32.MF_SEPARATOR | Win32.MF_BYPOSITION, (UIntPtr)0, null);
 
 			// Menü einfügen
-			Win32.InsertMenu(hSysMenu, 0, Win32.MF_STRING | Win32.MF_BYPOSITION, (UIntPtr)1, res.GetString("MenuAbout"));
+			Win32.InsertMenu(hSysMenu, 0, Win32.MF_STRING | Win32.MF_BYPOSITION, (UIntPtr)idAboutMenu, res.GetString("MenuAbout"));
 		}
 
 		// Fenster 'Info...' anzeigen
@@ -424,7 +424,7 @@ namespace I_Ching
 		{
 			switch(uState)
 			{
-			case 0: // Öffnen
+			case StateOpen: // Öffnen
 			{
 				Resources res = new Resources();
 
@@ -479,12 +479,12 @@ namespace I_Ching
 					UpdateForm();
 
 					// Zustand ändern
-					SetState(2);
+					SetState(StateNew);
 				}
 				break;
 			}
 
-			case 1: // Speichern
+			case StateSave: // Speichern
 			{
 				Resources res = new Resources();
 
@@ -524,15 +524,15 @@ namespace I_Ching
 					labelComment.Text = ShortenString(30, hexagram.Comment);
 
 					// Zustand ändern
-					SetState(2);
+					SetState(StateNew);
 				}
 				break;			
 			}
 
-			case 2: // Neu
+			case StateNew: // Neu
 
 				// Neue Datei erstellen
-				SetState(0);
+				SetState(StateOpen);
 				break;
 			}
 	   }
@@ -548,7 +548,7 @@ namespace I_Ching
 			UpdateForm();
 
 			// Zustand ändern
-			SetState(1);
+			SetState(StateSave);
 		}
 
 		private void buttonLine2_Click(object sender, System.EventArgs e)
@@ -561,7 +561,7 @@ namespace I_Ching
 			UpdateForm();
 
 			// Zustand ändern
-			SetState(1);
+			SetState(StateSave);
 		}
 
 		private void buttonLine3_Click(object sender, System.EventArgs e)
@@ -574,7 +574,7 @@ namespace I_Ching
 			UpdateForm();
 
 			// Zustand ändern
-			SetState(1);
+			SetState(StateSave);
 		}
 
 		private void buttonLine4_Click(object sender, System.EventArgs e)
@@ -587,7 +587,7 @@ namespace I_Ching
 			UpdateForm();
 
 			// Zustand ändern
-			SetState(1);
+			SetState(StateSave);
 		}
 
 		private void buttonLine5_Click(object sender, System.EventArgs e)
@@ -600,7 +600,7 @@ namespace I_Ching
 			UpdateForm();
 
 			// Zustand ändern
-			SetState(1);
+			SetState(StateSave);
 		}
 
 		private void buttonLine6_Click(object sender, System.EventArgs e)
@@ -613,7 +613,7 @@ namespace I_Ching
 			UpdateForm();
 
 			// Zustand ändern
-			SetState(1);
+			SetState(StateSave);
 		}
 
 		// Ändern des Zustands der Haken-Steuerelemente 'Mirror' und 'Invert'
