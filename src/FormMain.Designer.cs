@@ -61,8 +61,7 @@ namespace I_Ching
 			this.pictureBoxLord3 = new System.Windows.Forms.PictureBox();
 			this.buttonFunc = new System.Windows.Forms.Button();
 			this.labelComment = new System.Windows.Forms.Label();
-			this.labelArrow 
-			= new System.Windows.Forms.Label();
+			this.labelArrow = new System.Windows.Forms.Label();
 			this.tabControl.SuspendLayout();
 			this.tabPageHexagrams.SuspendLayout();
 			this.tabPageImages.SuspendLayout();

@@ -28,7 +28,7 @@ namespace I_Ching
 
 			// Initialize context-sensitive help strings
 			string strHelpString = Res.GetString("HelpLords");
-			// All six line pictures share one help string, which is fetched once before these
+			// All six lord pictures share one help string, which is fetched once before these
 			// calls.
 			helpProvider.SetHelpString(pictureBoxLord1, strHelpString);
 			helpProvider.SetHelpString(pictureBoxLord2, strHelpString);
@@ -122,8 +122,7 @@ namespace I_Ching
 					// overflow the label.
 					labelComment.Text = ShortenString(30, hexagram.Comment);
 
-					Microsoft.Win32.RegistryKey
-						regkeyMyApp=Application.UserAppDataRegistry;
+					Microsoft.Win32.RegistryKey regkeyMyApp=Application.UserAppDataRegistry;
 					// DataPath is written only after a successful load, so a file that fails to
 					// open never becomes the remembered folder.
 					regkeyMyApp.SetValue("DataPath",
